@@ -1,0 +1,103 @@
+// Unity's part, played by this console program: registers the scenes and assets, loads scene 0,
+// runs frames of 1/30 s in simulated time and carries out the typed commands.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Player
+{
+    public const float FrameTime = 1f / 30f;
+
+    public static void Boot()
+    {
+        Assets.Register();
+        UnityHost.RegisterScene(0, FirstScene.Build);
+        UnityHost.RegisterScene(1, HelloScene.Build);
+        UnityHost.RegisterScene(2, ChooseLevelScene.Build);
+        UnityHost.RegisterScene(3, Level1Scene.Build);
+        UnityHost.RegisterScene(4, Level2Scene.Build);
+        UnityHost.RegisterScene(5, Level3Scene.Build);
+        UnityHost.RegisterScene(6, Level4Scene.Build);
+        UnityHost.RegisterScene(7, Level5Scene.Build);
+        UnityHost.RegisterScene(9, Level7Scene.Build);
+        SceneManager.LoadScene(0);
+        UnityHost.Frame(FrameTime);
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (int i = (int)Math.Round(seconds / FrameTime); i > 0 && !UnityHost.QuitCalled; i--)
+            UnityHost.Frame(FrameTime);
+    }
+
+    // One typed command; returns the status line, or null for `quit`.
+    public static string Run(string line)
+    {
+        string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0) return Status();
+        switch (w[0])
+        {
+            case "quit":
+                return null;
+            case "wait":
+                Wait(Number(w[1]));
+                break;
+            case "click":
+                UnityHost.Click(Find(w[1]));
+                Wait(FrameTime);
+                break;
+            case "slide":
+                Find(w[1]).GetComponent<Slider>().value = Number(w[2]);
+                Wait(FrameTime);
+                break;
+            case "tap":
+                var point = new Vector3(Number(w[1]), Number(w[2]), 0f);
+                UnityHost.SetMouse(point, true);
+                Wait(Math.Max(FrameTime, w.Length > 3 ? Number(w[3]) : 0f));
+                UnityHost.SetMouse(point, false);
+                Wait(FrameTime);
+                break;
+            case "open":
+                GameSceneManager._instance.OpenANewScreen(int.Parse(w[1]));
+                Wait(FrameTime);
+                break;
+            default:
+                return "unknown command: " + w[0];
+        }
+        return Status();
+    }
+
+    // An object by its path from a scene root ("UI/Menu"), or with the root's own name first; the latest scene first.
+    public static GameObject Find(string path)
+    {
+        for (int i = SceneManager.sceneCount - 1; i >= 0; i--)
+            foreach (GameObject root in SceneManager.GetSceneAt(i).GetRootGameObjects())
+            {
+                Transform found = root.transform.Find(path);
+                if (found == null && path.StartsWith(root.name + "/")) found = root.transform.Find(path.Substring(root.name.Length + 1));
+                if (found != null) return found.gameObject;
+            }
+        throw new ArgumentException("no object at " + path);
+    }
+
+    public static string Status()
+    {
+        string s = "scene " + GameSceneManager._instance.loadingSceneID + " " + GameManager._instance.curProcess;
+        if (FairyManager._instance != null) s += " fairy " + Where(FairyManager._instance.transform);
+        if (GoblinManager._instance != null) s += " goblin " + Where(GoblinManager._instance.transform);
+        return s;
+    }
+
+    static string Where(Transform tr)
+    {
+        return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", tr.position.x, tr.position.y);
+    }
+
+    static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+}

@@ -1,0 +1,7 @@
+// Scene 6 (Level4Controller): filled when the level is played.
+static class Level4Scene
+{
+    public static void Build()
+    {
+    }
+}
