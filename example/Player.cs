@@ -60,6 +60,16 @@ public static class Player
                 UnityHost.SetMouse(point, false);
                 Wait(FrameTime);
                 break;
+            case "drag":
+                // drag X1 Y1 X2 Y2 [S]: press at X1,Y1, slide to X2,Y2, hold there S seconds, release (the characters follow a moving touch).
+                UnityHost.SetMouse(new Vector3(Number(w[1]), Number(w[2]), 0f), true);
+                Wait(FrameTime);
+                var to = new Vector3(Number(w[3]), Number(w[4]), 0f);
+                UnityHost.SetMouse(to, true);
+                Wait(Math.Max(FrameTime, w.Length > 5 ? Number(w[5]) : 0f));
+                UnityHost.SetMouse(to, false);
+                Wait(FrameTime);
+                break;
             case "open":
                 GameSceneManager._instance.OpenANewScreen(int.Parse(w[1]));
                 Wait(FrameTime);
