@@ -167,7 +167,7 @@ public class Level7Controller : LevelManager
 
     public override void UpdateData_03()
     {
-        BasicUpdateData_03(FairyManager._instance.activeCamera);
+        BasicUpdateData_03(curPhase == GAMEPhase.fairy ? FairyManager._instance.activeCamera : GoblinManager._instance.activeCamera);
     }
 
     public override void ClickOnButton(Transform _tr)
@@ -216,7 +216,7 @@ public class Level7Controller : LevelManager
                         buttonTr[0].GetComponent<SpriteRenderer>().material.DOColor(new Color32(255, 255, 255, 255), "_Color", 0.5f);
                     }
                     FairyManager._instance.ForceToStop();
-                    if (curPhase == GAMEPhase.goblin && buttonTr[0].GetComponent<BoxCollider2D>().isActiveAndEnabled)
+                    if (curPhase == GAMEPhase.goblin && buttonTr[0].GetComponent<BoxCollider2D>().enabled)
                     {
                         ClickOnLightButton();
                     }
@@ -238,7 +238,7 @@ public class Level7Controller : LevelManager
                         buttonTr[1].GetComponent<SpriteRenderer>().material.DOColor(new Color32(255, 255, 255, 255), "_Color", 0.5f);
                     }
                     FairyManager._instance.ForceToStop();
-                    if (curPhase == GAMEPhase.goblin && buttonTr[1].GetComponent<BoxCollider2D>().isActiveAndEnabled)
+                    if (curPhase == GAMEPhase.goblin && buttonTr[1].GetComponent<BoxCollider2D>().enabled)
                     {
                         ClickOnBloomButton();
                     }
@@ -248,7 +248,7 @@ public class Level7Controller : LevelManager
 
         if (curPhase_G == GAMEPhase_G.collect)
         {
-            if (_other.name == "Leave")
+            if (_other.name == "Leaf")
             {
                 if (_other.GetComponent<CircleCollider2D>().IsTouching(GoblinManager._instance.thisTransform.GetComponent<BoxCollider2D>()))
                 {
@@ -351,6 +351,7 @@ public class Level7Controller : LevelManager
 
     public void ClickOnMagicButton()
     {
+        buttonTr[2].gameObject.SetActive(false);
         GoblinManager._instance.ForceToStop();
         LightingOffForest();
         goblinLightTr.GetComponent<Light>().DOIntensity(0f, 1f);
@@ -420,6 +421,7 @@ public class Level7Controller : LevelManager
 
     void FinishClickingLightButton()
     {
+        buttonTr[0].gameObject.SetActive(false);
         FairyManager._instance.navAgent.Resume();
         FairyManager._instance.canMove = true;
         FairyManager._instance.FallingDown();
@@ -431,6 +433,7 @@ public class Level7Controller : LevelManager
 
     void FinishClickingBloomButton()
     {
+        buttonTr[1].gameObject.SetActive(false);
         FairyManager._instance.navAgent.Resume();
         FairyManager._instance.canMove = true;
         FairyManager._instance.FallingDown();
@@ -641,7 +644,7 @@ public class Level7Controller : LevelManager
         GoblinManager._instance.canPlay = true;
         GoblinManager._instance.canMove = false;
         GoblinManager._instance.ForceToStop();
-        if (buttonTr[2].gameObject.activeInHierarchy == false && curPhase == GAMEPhase.goblin)
+        if (buttonTr[2].gameObject.activeInHierarchy == false)
         {
             buttonTr[2].position = GoblinManager._instance.transform.position;
             buttonTr[2].gameObject.SetActive(true);
