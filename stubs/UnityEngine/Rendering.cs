@@ -38,7 +38,6 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
         public void SetTextureScale(string name, Vector2 value) => scales[name] = value;
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
-        public Vector2 GetTextureScale(string name) => scales.TryGetValue(name, out var v) ? v : Vector2.one;
     }
 
     // Each renderer has its own Material instance (a copy of it after Instantiate).
