@@ -70,6 +70,16 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void MenuInALevelShowsBackToTheLevelSelect()
+    {
+        EnterLevel(1);
+        Play("click UI/Menu", "wait 1");
+        Assert.True(Player.Find("UI/Back").activeSelf);
+        Assert.False(Player.Find("UI/Exit").activeSelf);
+        Assert.Equal("scene 2 selectlevel", Play("click UI/Back", "wait 2"));
+    }
+
+    [Fact]
     public void OptionWindowPausesShowsItsPagesSavesTheVolumeAndCloses()
     {
         Play("wait 17", "click UI/Curtain/Left", "wait 3", "click UI/Menu", "wait 1", "click UI/Setting", "wait 2");
