@@ -54,21 +54,11 @@ public static class Player
                 Wait(FrameTime);
                 break;
             case "tap":
-                var point = new Vector3(Number(w[1]), Number(w[2]), 0f);
-                UnityHost.SetMouse(point, true);
-                Wait(Math.Max(FrameTime, w.Length > 3 ? Number(w[3]) : 0f));
-                UnityHost.SetMouse(point, false);
-                Wait(FrameTime);
+                Press(Point(w, 1), Point(w, 1), w.Length > 3 ? Number(w[3]) : 0f);
                 break;
             case "drag":
                 // drag X1 Y1 X2 Y2 [S]: press at X1,Y1, slide to X2,Y2, hold there S seconds, release (the characters follow a moving touch).
-                UnityHost.SetMouse(new Vector3(Number(w[1]), Number(w[2]), 0f), true);
-                Wait(FrameTime);
-                var to = new Vector3(Number(w[3]), Number(w[4]), 0f);
-                UnityHost.SetMouse(to, true);
-                Wait(Math.Max(FrameTime, w.Length > 5 ? Number(w[5]) : 0f));
-                UnityHost.SetMouse(to, false);
-                Wait(FrameTime);
+                Press(Point(w, 1), Point(w, 3), w.Length > 5 ? Number(w[5]) : 0f);
                 break;
             case "open":
                 GameSceneManager._instance.OpenANewScreen(int.Parse(w[1]));
@@ -104,6 +94,24 @@ public static class Player
     static string Where(Transform tr)
     {
         return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", tr.position.x, tr.position.y);
+    }
+
+    static void Press(Vector3 from, Vector3 to, float seconds)
+    {
+        UnityHost.SetMouse(from, true);
+        if (from != to)
+        {
+            Wait(FrameTime);
+            UnityHost.SetMouse(to, true);
+        }
+        Wait(Math.Max(FrameTime, seconds));
+        UnityHost.SetMouse(to, false);
+        Wait(FrameTime);
+    }
+
+    static Vector3 Point(string[] w, int i)
+    {
+        return new Vector3(Number(w[i]), Number(w[i + 1]), 0f);
     }
 
     static float Number(string s)
