@@ -1,6 +1,5 @@
 // Scene 3 (Level1Controller): three maps the fairy then the goblin cross (Map_0 the forest and its flowers, Map_1 the
 // running forest, Map_2 the bridge), the fairy, the goblin, the buttons of buttonTr, the guide, the Skip button and the effects.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,11 +16,11 @@ static class Level1Scene
         var map0 = Map(tr, 0, 8, 9, 10, 11);
         map0.gameObject.AddComponent<FlowerBloom>();
         // The orb the fairy flies to, and the flower groups she meets above the flower screen's ground (borders moved to y 7).
-        Trigger(Make.Node(map0.Find("Screen_0"), "Lights").transform, "LightDot", new Vector3(25f, 8f, 0f), typeof(ParticleSystem)).SetActive(false);
+        LevelParts.Trigger(Make.Node(map0.Find("Screen_0"), "Lights").transform, "LightDot", new Vector3(25f, 8f, 0f), 1.5f, typeof(ParticleSystem)).SetActive(false);
         var plants = Make.Node(map0.Find("Screen_1"), "Plants").transform;
         for (int i = 0; i < 3; i++)
         {
-            var flowers = Trigger(plants, "Flowers_" + i, new Vector3(12f + 4f * i, 12f, 0f)).transform;
+            var flowers = LevelParts.Trigger(plants, "Flowers_" + i, new Vector3(12f + 4f * i, 12f, 0f), 1.5f).transform;
             for (int j = 0; j < 3; j++) Make.Node(flowers, "Flower_" + j, new Vector3(j - 1f, 0f, 0f), typeof(MeshRenderer));
         }
         Pools(map0, "Leaves", "LeaveObjectPool");
@@ -48,10 +47,10 @@ static class Level1Scene
             Make.Node(firefly.transform, "Glow", typeof(ParticleSystem));
         }
 
-        Transform light = TapButton(tr, "LightButton"), bloom = TapButton(tr, "BloomButton");
+        Transform light = LevelParts.Button(tr, "LightButton", radius: 1.5f).transform, bloom = LevelParts.Button(tr, "BloomButton", radius: 1.5f).transform;
         Characters.Fairy(tr, typeof(FairyL2Movement), new Vector3(-35f, 10f, 0f));
         var goblin = Characters.Goblin(tr, typeof(GoblinL3Movement), new Vector3(345f, 0f, 0f));
-        level.buttonTr = new[] { light, bloom, TapButton(goblin.transform, "MagicButton") };
+        level.buttonTr = new[] { light, bloom, LevelParts.Button(goblin.transform, "MagicButton", radius: 1.5f).transform };
 
         var guide = Make.Node(tr, "Guide").transform;
         Make.Text(guide, "Text", 0f);
@@ -92,25 +91,5 @@ static class Level1Scene
     {
         Make.Node(map, objects);
         Make.Node(map, pool);
-    }
-
-    // A collider a character meets (a trigger), e.g. the light orb or a flower group.
-    static GameObject Trigger(Transform parent, string name, Vector3 localPosition, params Type[] components)
-    {
-        var go = Make.Node(parent, name, localPosition, components);
-        var collider = go.AddComponent<CircleCollider2D>();
-        collider.radius = 1.5f;
-        collider.isTrigger = true;
-        return go;
-    }
-
-    // A button of buttonTr: a tapped sprite ("UI" collider) with its Effect.
-    static Transform TapButton(Transform parent, string name)
-    {
-        var go = Make.Node(parent, name, typeof(SpriteRenderer), typeof(CircleCollider2D));
-        go.tag = "UI";
-        go.GetComponent<CircleCollider2D>().radius = 1.5f;
-        Make.Node(go.transform, "Effect", typeof(ParticleSystem));
-        return go.transform;
     }
 }

@@ -19,12 +19,12 @@ static class Level7Scene
             var lights = Make.Node(screen, "Lights").transform;
             for (int k = 0; k < 2; k++)
             {
-                var light = Trigger(Make.Node(lights, "Light_" + k, new Vector3(6f * k - 3f, 1f, 0f), typeof(ParticleSystem)));
+                var light = LevelParts.Trigger(lights, "Light_" + k, new Vector3(6f * k - 3f, 1f, 0f), 1f, typeof(ParticleSystem));
                 Make.Node(light.transform, "LightDot", typeof(ParticleSystem));
                 Make.Node(light.transform, "PointLight", typeof(Light)).GetComponent<Light>().intensity = 0f;
             }
             var plants = Make.Node(screen, "Plants").transform;
-            for (int k = 0; k < 2; k++) Trigger(Make.Sprite(plants, "Plant_" + k, new Vector3(-1f - 6f * k, 1f, 0f)));
+            for (int k = 0; k < 2; k++) LevelParts.Trigger(plants, "Plant_" + k, new Vector3(-1f - 6f * k, 1f, 0f), 1f, typeof(SpriteRenderer));
         }
         Characters.Fairy(fairyEnv, typeof(FairyL2Movement), new Vector3(-10f, 0.3f, 0f));
 
@@ -65,14 +65,6 @@ static class Level7Scene
         var colorful = Make.Node(screen, "ColorfulLights").transform;
         for (int j = 0; j < 2; j++) Make.Node(colorful, "Light_" + j, typeof(Light)).GetComponent<Light>().intensity = 0f;
         return screen;
-    }
-
-    static GameObject Trigger(GameObject go)
-    {
-        var collider = go.AddComponent<CircleCollider2D>();
-        collider.radius = 1f;
-        collider.isTrigger = true;
-        return go;
     }
 
     // A tapped sprite button ("UI"), 2x2.
