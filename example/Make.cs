@@ -6,13 +6,10 @@ using UnityEngine.UI;
 
 static class Make
 {
-    // A scene root, inactive while its children are made: the builder activates it at the end, so Awake runs as on a scene load.
+    // A scene root. The engine holds Awake back until the scene's builder is done, as on a scene load.
     public static GameObject Root(string name, params Type[] components)
     {
-        var go = new GameObject(name, components.Where(t => t == typeof(RectTransform)).ToArray());
-        go.SetActive(false);
-        foreach (var t in components.Where(t => t != typeof(RectTransform))) go.AddComponent(t);
-        return go;
+        return Node(null, name, components);
     }
 
     public static GameObject Node(Transform parent, string name, params Type[] components)

@@ -42,7 +42,5 @@ static class ChooseLevelScene
         Make.Button(curtain, "Left", choose.ModeToGame, 0f).transform.localPosition = new Vector3(-200f, 0f, 0f);
         Make.Button(curtain, "Right", choose.ModeToStory, 0f).transform.localPosition = new Vector3(200f, 0f, 0f);
         curtain.gameObject.SetActive(false);
-
-        root.SetActive(true);
     }
 }

@@ -72,9 +72,6 @@ static class FirstScene
         sounds.Find("BGM").GetComponent<AudioSource>().clip = Resources.Load("Sounds/BGM_1") as AudioClip;
         sounds.Find("Narrator").GetComponent<AudioSource>().clip = Resources.Load("Sounds/Level1/Chapter1Start") as AudioClip;
 
-        var eventSystem = Make.Root("EventSystem", typeof(EventSystem));
-        camera.SetActive(true);
-        eventSystem.SetActive(true);
-        root.SetActive(true);
+        Make.Root("EventSystem", typeof(EventSystem));
     }
 }

@@ -8,6 +8,5 @@ static class HelloScene
         var root = Make.Root("HelloScreen", typeof(HelloScreen));
         var ui = Make.Node(root.transform, "UI", typeof(RectTransform), typeof(Canvas)).transform;
         Make.Text(ui, "Text", 0f);
-        root.SetActive(true);
     }
 }

@@ -63,8 +63,6 @@ static class Level1Scene
         var skip = Make.Node(tr, "Skip", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
         skip.GetComponent<CanvasGroup>().alpha = 0f;
         Make.Button(skip.transform, "Skip", level.Skip);
-
-        root.SetActive(true);
     }
 
     // Map_N at y = -100 N: its borders (the ground at the map's y), and Screen_i (100 apart) with ColorfulLights of lights[i] lights and Particles.

@@ -32,6 +32,5 @@ static class Level2Scene
             }
         }
         for (int k = 0; k < 2; k++) Make.Node(marks, "Mark_" + k, typeof(ParticleSystem));
-        root.SetActive(true);
     }
 }

@@ -19,6 +19,5 @@ static class Level3Scene
         Make.Node(tr, "LeaveObjectPool");
         Make.Node(tr, "Cave", new Vector3(345f, 0f, 0f));
         for (int i = 0; i < 4; i++) Make.Node(LevelParts.Screen(tr, i), "Leaves");
-        root.SetActive(true);
     }
 }

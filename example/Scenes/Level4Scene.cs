@@ -31,8 +31,6 @@ static class Level4Scene
             Box(spot, "Edge_1", 6f, 1f);
             Make.Node(spot, "Effect", typeof(ParticleSystem));
         }
-
-        root.SetActive(true);
     }
 
     static void Box(Transform parent, string name, float x, float width)

@@ -48,6 +48,5 @@ static class Level5Scene
 
         Characters.Fairy(tr, typeof(FairyL2Movement), new Vector3(-20f, 5f, 0f));
         Characters.Goblin(tr, typeof(GoblinL3Movement), new Vector3(10f, 1.5f, 0f));
-        root.SetActive(true);
     }
 }

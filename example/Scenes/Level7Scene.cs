@@ -38,8 +38,6 @@ static class Level7Scene
         level.buttonTr[2].GetComponent<BoxCollider2D>().enabled = false; // enabled by ActiveButton once it has risen
         level.cameraColor = new Color32[6];
         for (int i = 0; i < 6; i++) level.cameraColor[i] = new Color32((byte)(10 * i), (byte)(15 * i), (byte)(20 + 10 * i), 255);
-
-        root.SetActive(true);
     }
 
     // An environment at height y: its camera, Borders (34 wide, ground and top 12 above), Connection, the Cave past Screen_4.
