@@ -1,6 +1,7 @@
 // Unity's part, played by this console program: registers the scenes and assets, loads scene 0,
 // runs frames of 1/30 s in simulated time and carries out the typed commands.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -50,9 +51,12 @@ public static class Player
                 Wait(FrameTime);
                 break;
             case "slide":
-                Find(w[1]).GetComponent<Slider>().value = Number(w[2]);
+                Slider slider = Find(w[1]).GetComponent<Slider>();
+                if (slider.isActiveAndEnabled && slider.interactable) slider.value = Number(w[2]);
                 Wait(FrameTime);
                 break;
+            case "look":
+                return Look() + Status();
             case "tap":
                 Press(Point(w, 1), Point(w, 1), w.Length > 3 ? Number(w[3]) : 0f);
                 break;
@@ -81,6 +85,36 @@ public static class Player
                 if (found != null) return found.gameObject;
             }
         throw new ArgumentException("no object at " + path);
+    }
+
+    // For each active, enabled camera: the colliders a tap could hit now whose point on the z = 0 plane is on the
+    // 1280x720 screen through it (the inverse of ScreenPointToRay), a line each with its path and screen point.
+    static string Look()
+    {
+        var lines = new System.Text.StringBuilder();
+        var all = Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects()).SelectMany(Below).ToList();
+        foreach (Transform cam in all.Where(t => t.GetComponent<Camera>() != null && t.GetComponent<Camera>().isActiveAndEnabled && t.position.z < 0f))
+        {
+            float k = Screen.height / 2f / (-cam.position.z * MathF.Tan(cam.GetComponent<Camera>().fieldOfView * 0.5f * Mathf.Deg2Rad));
+            lines.AppendLine("camera " + PathOf(cam));
+            foreach (Transform t in all.Where(t => t.GetComponent<Collider2D>() != null && t.GetComponent<Collider2D>().isActiveAndEnabled))
+            {
+                float x = Screen.width / 2f + (t.position.x - cam.position.x) * k, y = Screen.height / 2f + (t.position.y - cam.position.y) * k;
+                if (x >= 0f && x < Screen.width && y >= 0f && y < Screen.height)
+                    lines.AppendLine(string.Format(CultureInfo.InvariantCulture, "  {0} {1:0} {2:0}", PathOf(t), x, y));
+            }
+        }
+        return lines.ToString();
+    }
+
+    static IEnumerable<Transform> Below(GameObject root)
+    {
+        return new[] { root.transform }.Concat(root.transform.Cast<Transform>().SelectMany(t => Below(t.gameObject)));
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
     public static string Status()

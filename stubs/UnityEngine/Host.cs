@@ -18,11 +18,13 @@ namespace UnityEngine
         public static void RegisterAsset(string path, Object asset) => Engine.RegisterAsset(path, asset);
         public static bool QuitCalled => Engine.quitCalled;
         public static void SetMouse(Vector3 position, bool held) { Input.hostPosition = position; Input.hostHeld = held; }
+        // As the event system: only an enabled, interactable button on an object active in hierarchy is pressed.
         public static void Click(GameObject go)
         {
-            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(go);
             var button = go.GetComponent<Button>();
-            if (button != null && button.interactable) button.onClick.Invoke();
+            if (button == null || !button.isActiveAndEnabled || !button.interactable) return;
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(go);
+            button.onClick.Invoke();
         }
         public static string PersistentDataPath
         {
