@@ -36,6 +36,16 @@ public class Level7Tests : GameTest
         Assert.InRange(goblin.position.x, 88f, 95f);
     }
 
+    // Level 7 points the black mask at its own Mask and hides the main camera; the level select and a level after it
+    // must take back the UICamera's Mask and the main camera.
+    [Fact]
+    public void MenuBackFromLevel7ReachesTheLevelSelectAndLevel1()
+    {
+        Play("wait 17", "click UI/Curtain/Left", "wait 3", "open 9", "wait 17", "click UI/Menu", "wait 1");
+        Assert.Equal("scene 2 selectlevel", Play("click UI/Back", "wait 20"));
+        Assert.StartsWith("scene 3 play", Play("wait 20", "click UI/Curtain/Left", "wait 3", "click UI/Level/Level_1", "wait 1", "click UI/Play", "wait 13"));
+    }
+
     // The goblin's light at its brightest, read each frame.
     class Peak : MonoBehaviour
     {

@@ -104,6 +104,8 @@ public class GameSceneManager : MonoBehaviour
             yield return null;
             ActiveBlackMask();
             SceneManager.UnloadSceneAsync(removingSceneID);
+            maskTr = uiCamera.Find("Mask");
+            mainCameraTr.gameObject.SetActive(true);
             yield return null;
         }
         
