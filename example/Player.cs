@@ -93,18 +93,25 @@ public static class Player
     {
         var lines = new System.Text.StringBuilder();
         var all = Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects()).SelectMany(Below).ToList();
-        foreach (Transform cam in all.Where(t => t.GetComponent<Camera>() != null && t.GetComponent<Camera>().isActiveAndEnabled && t.position.z < 0f))
+        foreach (Camera cam in all.Select(t => t.GetComponent<Camera>()).Where(c => c != null && c.isActiveAndEnabled && c.transform.position.z < 0f))
         {
-            float k = Screen.height / 2f / (-cam.position.z * MathF.Tan(cam.GetComponent<Camera>().fieldOfView * 0.5f * Mathf.Deg2Rad));
-            lines.AppendLine("camera " + PathOf(cam));
-            foreach (Transform t in all.Where(t => t.GetComponent<Collider2D>() != null && t.GetComponent<Collider2D>().isActiveAndEnabled))
+            lines.AppendLine("camera " + PathOf(cam.transform));
+            foreach (Collider2D c in all.Select(t => t.GetComponent<Collider2D>()).Where(c => c != null && c.isActiveAndEnabled))
             {
-                float x = Screen.width / 2f + (t.position.x - cam.position.x) * k, y = Screen.height / 2f + (t.position.y - cam.position.y) * k;
-                if (x >= 0f && x < Screen.width && y >= 0f && y < Screen.height)
-                    lines.AppendLine(string.Format(CultureInfo.InvariantCulture, "  {0} {1:0} {2:0}", PathOf(t), x, y));
+                Vector3 p = OnScreen(cam, c.transform.position);
+                if (p.x >= 0f && p.x < Screen.width && p.y >= 0f && p.y < Screen.height)
+                    lines.AppendLine(string.Format(CultureInfo.InvariantCulture, "  {0} {1:0} {2:0}", PathOf(c.transform), p.x, p.y));
             }
         }
         return lines.ToString();
+    }
+
+    // Where a world point, taken on the z = 0 plane, is on the screen through the camera.
+    public static Vector3 OnScreen(Camera cam, Vector3 world)
+    {
+        Vector3 at = cam.transform.position;
+        float k = Screen.height / 2f / (-at.z * MathF.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad));
+        return new Vector3(Screen.width / 2f + (world.x - at.x) * k, Screen.height / 2f + (world.y - at.y) * k, 0f);
     }
 
     static IEnumerable<Transform> Below(GameObject root)

@@ -15,12 +15,7 @@ public class Level1Tests : GameTest
     static Transform Cam => GameSceneManager._instance.mainCameraTr;
     static Transform Find(string path) => Player.Find("Level1/" + path).transform;
 
-    // Where a world point (on the z = 0 plane) is on the 1280x720 screen.
-    static Vector3 OnScreen(Vector3 world)
-    {
-        float k = 360f / (-Cam.position.z * MathF.Tan(Cam.GetComponent<Camera>().fieldOfView * 0.5f * Mathf.Deg2Rad));
-        return new Vector3(640f + (world.x - Cam.position.x) * k, 360f + (world.y - Cam.position.y) * k, 0f);
-    }
+    static Vector3 OnScreen(Vector3 world) => Player.OnScreen(Cam.GetComponent<Camera>(), world);
 
     static void Tap(Vector3 world)
     {
