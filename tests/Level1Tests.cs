@@ -199,4 +199,16 @@ public class Level1Tests : GameTest
         Assert.StartsWith("scene 2 selectlevel", Play("wait 3", "click UI/Curtain/Left", "wait 3"));
         Assert.True(Get<UnityEngine.UI.Button>("UI/Level/Level_2").interactable);
     }
+
+    // Clearing an earlier level again keeps the levels already unlocked.
+    [Fact]
+    public void ReplayingAnEarlierLevelKeepsTheProgress()
+    {
+        ReturningPlayer(4);
+        EnterLevel(1);
+        GameSceneManager._instance.LevelClear();
+        Assert.StartsWith("scene 2 selectlevel", Play("wait 12", "click UI/Curtain/Left", "wait 3"));
+        Assert.Equal(4f, GameManager._instance.unlockedLevel);
+        Assert.True(Get<UnityEngine.UI.Button>("UI/Level/Level_4").interactable);
+    }
 }

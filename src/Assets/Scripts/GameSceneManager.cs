@@ -183,7 +183,7 @@ public class GameSceneManager : MonoBehaviour
     public void LevelClear()
     {
         SoundsManager._instance.canStop = false;
-        if (LevelManager._instance.curLevel < maxLevel)
+        if (LevelManager._instance.curLevel < maxLevel && LevelManager._instance.curLevel + 1 > GameManager._instance.unlockedLevel)
         {
             GameManager._instance.unlockedLevel = LevelManager._instance.curLevel + 1;
             GameManager._instance.UpdateGameData("GameProgress", GameManager._instance.unlockedLevel.ToString());
