@@ -28,6 +28,9 @@ public class Level7Tests : GameTest
 
         for (int i = 0; i < 150 && level.curScreen == 1; i++) Play("wait 1");
         Assert.Equal(32f, peak.max, 0);
+        // A leaf back in the pool keeps no tween that its next fall would resume.
+        foreach (Transform leaf in Player.Find("Level7/Environment_Goblin/LeaveObjectPool").transform)
+            Assert.False(DG.Tweening.DOTween.IsTweening(leaf));
         Assert.Equal(2, level.curScreen);
         Assert.Equal(45f, level.cameraTr[1].GetComponent<Camera>().fieldOfView, 1);
         Assert.True(Player.Find("Level7/Environment_Goblin/Screen_1").activeSelf);

@@ -731,7 +731,7 @@ public class Level7Controller : LevelManager
     {
         GameObject _tempGo = _go;
         _tempGo.SetActive(false);
-        DOTween.Pause(_tempGo.transform);
+        DOTween.Kill(_tempGo.transform);
         _tempGo.transform.parent = leavePoolTr;
         if (GoblinManager._instance.canMove == false && curPhase_G == GAMEPhase_G.collect)
         {
