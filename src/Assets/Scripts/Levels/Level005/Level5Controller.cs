@@ -354,8 +354,8 @@ public class Level5Controller : LevelManager {
                 if (canCheckReachDestination) {
                     if (Mathf.Abs(FairyManager._instance.thisTransform.position.x - FairyManager._instance.moveTarget.x) < 0.1f) {
                         FairyManager._instance.ForceToStop();
-                        GoblinManager._instance.isInControl = false;
-                        GoblinManager._instance.isMovingToNext = false;
+                        FairyManager._instance.isInControl = false;
+                        FairyManager._instance.isMovingToNext = false;
                     }
                     if (Mathf.Abs(GoblinManager._instance.thisTransform.position.x - GoblinManager._instance.moveTarget.x) < 1.5f) {
                         GoblinManager._instance.ForceToStop();
