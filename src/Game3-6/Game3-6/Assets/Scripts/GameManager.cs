@@ -12,6 +12,7 @@ public class GameManager : MonoBehaviour
 
     public float soundsVolume;
     public float unlockedLevel;
+    string gameDataPath;
 
     private void Awake()
     {
@@ -80,6 +81,7 @@ public class GameManager : MonoBehaviour
             }
             _dataPath = Application.persistentDataPath + "GameData";
         }
+        gameDataPath = _dataPath;
 
         XmlDocument xmldoc = new XmlDocument();
         if (!File.Exists(_dataPath))
@@ -119,7 +121,7 @@ public class GameManager : MonoBehaviour
         while (!www.isDone)
         {
         }
-        _dataPath = Application.persistentDataPath + "GameData";
+        _dataPath = gameDataPath;
         xmldoc.Load(_dataPath);
         XmlNodeList xmlAttributes = xmldoc.SelectSingleNode("GameData").ChildNodes; //取出所有的子节点
 
