@@ -179,12 +179,12 @@ namespace DG.Tweening.Core
 
 namespace DG.Tweening.Core.Enums
 {
-    // Nothing from here is used; the type only lets Level07Controller's `using DG.Tweening.Core.Enums;` resolve.
+    // Nothing from here is used; the type only lets Level7Controller's `using DG.Tweening.Core.Enums;` resolve.
     public static class NamespaceMarker { }
 }
 
 namespace DG.Tweening.Plugins.Options
 {
-    // Nothing from here is used; the type only lets Level07Controller's `using DG.Tweening.Plugins.Options;` resolve.
+    // Nothing from here is used; the type only lets Level7Controller's `using DG.Tweening.Plugins.Options;` resolve.
     public static class NamespaceMarker { }
 }
