@@ -172,7 +172,7 @@ public class Level1Controller : LevelManager
 		// Camera
 		CameraMovement._instance.ResetData_01(GameSceneManager._instance.mainCameraTr);
 		GameSceneManager._instance.mainCameraTr.position = new Vector3(0, 6, -30);
-		GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor((Color32) cameraColor[0], 5);
+		GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor(cameraColor[0], 5);
 		GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().fieldOfView = 40;
 
 		// Change Map_01
@@ -519,7 +519,7 @@ public class Level1Controller : LevelManager
 		GameSceneManager._instance.mainCameraTr.position = new Vector3(0, 6, -30);
 		GameSceneManager._instance.mainCameraTr.DOMoveX(10, 10).OnComplete(LightLevel2);
 		GameSceneManager._instance.mainCameraTr.DOMoveY(8, 5).SetLoops(4, LoopType.Yoyo);
-		FairyManager._instance.activeCamera.GetComponent<Camera>().DOColor((Color32) cameraColor[1], 5);
+		FairyManager._instance.activeCamera.GetComponent<Camera>().DOColor(cameraColor[1], 5);
 		transform.Find("Skip").GetComponent<CanvasGroup>().DOFade(1, 0.5f);
 	}
 
@@ -553,7 +553,7 @@ public class Level1Controller : LevelManager
 		DOTween.Kill(GameSceneManager._instance.mainCameraTr);
 		GameSceneManager._instance.mainCameraTr.DOMoveX(70, 10).SetDelay(2).OnComplete(LightLevel3);
 		GameSceneManager._instance.mainCameraTr.DOMoveY(-93, 5).SetLoops(4, LoopType.Yoyo).SetDelay(3);
-		FairyManager._instance.activeCamera.GetComponent<Camera>().backgroundColor = (Color32) cameraColor[4];
+		FairyManager._instance.activeCamera.GetComponent<Camera>().backgroundColor = cameraColor[4];
 	}
 
 	private void LightLevel3() {
@@ -1214,7 +1214,7 @@ public class Level1Controller : LevelManager
 	private void CameraMoveToFlowerScreen() {
 		GameSceneManager._instance.dirLightTr.GetComponent<Light>().DOColor(darkForest, 1).SetDelay(4);
 		GameSceneManager._instance.mainCameraTr.DOMove(new Vector3(100, 5, -30), 1).OnComplete(LightingOnFlowerScreen).SetDelay(4);
-		FairyManager._instance.activeCamera.GetComponent<Camera>().DOColor((Color32) cameraColor[1], 1).SetDelay(4);
+		FairyManager._instance.activeCamera.GetComponent<Camera>().DOColor(cameraColor[1], 1).SetDelay(4);
 	}
 
 	private void LightingOnFlowerScreen() {
@@ -1471,7 +1471,7 @@ public class Level1Controller : LevelManager
 			GoblinManager._instance.gameObject.SetActive(false);
 			// Do Somethings
 			GameSceneManager._instance.dirLightTr.GetComponent<Light>().DOColor(darkForest, 0.5f);
-			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor((Color32) cameraColor[4], 1);
+			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor(cameraColor[4], 1);
 			// Magics
 			Transform _tr = mapTr.Find("Screen_0").Find("Particles");
 			for(int i = 0; i < _tr.childCount; i++) {
@@ -1497,7 +1497,7 @@ public class Level1Controller : LevelManager
 			mapTr.Find("Screen_0").Find("ColorfulLights").gameObject.SetActive(false);
 			// Do Somethings
 			GameSceneManager._instance.dirLightTr.GetComponent<Light>().DOColor(brightForest, 0.5f);
-			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor((Color32) cameraColor[0], 1);
+			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor(cameraColor[0], 1);
 		} else if(nextPhase == GAMEPhase.goblin_level6) {
 			mapTr.gameObject.SetActive(false);
 			mapTr = transform.Find("Map_2");
@@ -1516,7 +1516,7 @@ public class Level1Controller : LevelManager
 			}
 			// Do Somethings
 			GameSceneManager._instance.dirLightTr.GetComponent<Light>().DOColor(darkForest, 0.5f);
-			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor((Color32) cameraColor[0], 1);
+			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor(cameraColor[0], 1);
 		} else if(nextPhase == GAMEPhase.fairy_level2) {
 			mapTr.gameObject.SetActive(false);
 			mapTr = transform.Find("Map_" + 0);
@@ -1527,7 +1527,7 @@ public class Level1Controller : LevelManager
 			bordersTr.gameObject.SetActive(false);
 			// Forest
 			GameSceneManager._instance.dirLightTr.GetComponent<Light>().DOColor(darkForest, 0.5f);
-			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor((Color32) cameraColor[0], 1);
+			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor(cameraColor[0], 1);
 			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().fieldOfView = 60;
 		} else if(nextPhase == GAMEPhase.goblin_level2) {
 			mapTr.gameObject.SetActive(false);
@@ -1541,7 +1541,7 @@ public class Level1Controller : LevelManager
 			TurnOffForestLights(3);
 			GameSceneManager._instance.dirLightTr.GetComponent<Light>().DOColor(darkForest, 0.5f);
 
-			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor((Color32) cameraColor[0], 1);
+			GameSceneManager._instance.mainCameraTr.GetComponent<Camera>().DOColor(cameraColor[0], 1);
 		}
 		GetScreenBorders();
 		GameSceneManager._instance.mainCameraTr.position = _pos;

@@ -383,11 +383,11 @@ public class SoundsManager : MonoBehaviour
 	{
 		float elementSize = _stop - _start;
 		
-		int samples = (int)((float)_al.frequency * elementSize);
+		int samples = (int)(_al.frequency * elementSize);
 		AudioClip helloClip = AudioClip.Create(_al.name + _name, samples, _al.channels, _al.frequency, false);
 		
 		float[] data = new float[samples * 2];
-		_al.GetData(data, (int)((float)_al.frequency * _start));
+		_al.GetData(data, (int)(_al.frequency * _start));
 		helloClip.SetData(data, 0);
 		
 		return helloClip;

@@ -103,7 +103,7 @@ public class GameManager : MonoBehaviour
             if (xl.Name == "Sounds")   
                 soundsVolume = Single.Parse(xl.GetAttribute("Volume"));
             else if (xl.Name == "GameProgress")
-                unlockedLevel = (int)(int.Parse((xl.GetAttribute("UnlockedLevel"))));
+                unlockedLevel = int.Parse(xl.GetAttribute("UnlockedLevel"));
             else
                 Debug.Log("Unknow Xml Attribute");
         }

@@ -858,7 +858,7 @@ public class Level5Controller : LevelManager {
             for (int i = 0; i < lightingTr.childCount; i++) {
                 lightingTr.GetChild(i).GetComponent<ParticleSystem>().Play();
             }
-            GameSceneManager._instance.mainCameraTr.DOMove(new Vector3((float)curScreen * 65 + 10, 5f, -30f), 2f)
+            GameSceneManager._instance.mainCameraTr.DOMove(new Vector3(curScreen * 65 + 10, 5f, -30f), 2f)
                 .OnComplete(NextScreen);
             GameSceneManager._instance.dirLightTr.GetComponent<Light>().DOColor(darkForest, 5f).SetDelay(5f);
         } else if (nextPhase == GAMEPhase.fairy_bloom) {
@@ -874,7 +874,7 @@ public class Level5Controller : LevelManager {
             }
             buttonTr[0].position = touchTr.position;
             fMagicEffTr.position = touchTr.position;
-            GameSceneManager._instance.mainCameraTr.DOMove(new Vector3((float)curScreen * 65 + 10, 5f, -30f), 2f)
+            GameSceneManager._instance.mainCameraTr.DOMove(new Vector3(curScreen * 65 + 10, 5f, -30f), 2f)
                 .OnComplete( NextScreen);
         }
     }
