@@ -1424,31 +1424,29 @@ public class Level1Controller : LevelManager
 	}
 	
 	private void FireflyMoveX(Transform _tr) {
-		Transform tr = _tr;
 		float _x = 0;
-		if(tr.position.x < 180) {
-			_x = _x = tr.position.x + Random.Range(5,10);
-		} else if (tr.position.x > 210) {
-			_x = tr.position.x - Random.Range(5,10);
+		if(_tr.position.x < 180) {
+			_x = _tr.position.x + Random.Range(5,10);
+		} else if (_tr.position.x > 210) {
+			_x = _tr.position.x - Random.Range(5,10);
 		} else
 		if(Random.Range(0,2) < 1) {
-			_x = tr.position.x + Random.Range(5,10);
+			_x = _tr.position.x + Random.Range(5,10);
 		} else {
-			_x = tr.position.x - Random.Range(5,10);
+			_x = _tr.position.x - Random.Range(5,10);
 		}
-		if(_x < tr.transform.position.x - 1) {
-			tr.DORotate(new Vector3(0, 180, 0), 0.5f);
-		} else if(_x>  tr.transform.position.x + 1) {
-			tr.DORotate(new Vector3(0, 0, 0), 0.5f);
+		if(_x < _tr.transform.position.x - 1) {
+			_tr.DORotate(new Vector3(0, 180, 0), 0.5f);
+		} else if(_x>  _tr.transform.position.x + 1) {
+			_tr.DORotate(new Vector3(0, 0, 0), 0.5f);
 		}
-		float _time = Mathf.Abs(tr.position.x - _x) * 0.5f;
-		tr.DOMoveX(_x, _time).OnComplete(() => FireflyMoveX(tr)).SetDelay(Random.Range(1f,2f));
+		float _time = Mathf.Abs(_tr.position.x - _x) * 0.5f;
+		_tr.DOMoveX(_x, _time).OnComplete(() => FireflyMoveX(_tr)).SetDelay(Random.Range(1f,2f));
 	}
 
 	private void ScreenGoBack(Transform _tr) {
-		Transform tr = _tr;
-		tr.position += new Vector3(1160, 0, 0);
-		tr.DOLocalMoveX(-580, rollSpeed * 2).OnComplete(() => ScreenGoBack(tr));
+		_tr.position += new Vector3(1160, 0, 0);
+		_tr.DOLocalMoveX(-580, rollSpeed * 2).OnComplete(() => ScreenGoBack(_tr));
 	}
 
 	private void ActiveBlackMask(Vector3 _pos) {
@@ -1818,44 +1816,38 @@ public class Level1Controller : LevelManager
 	}
 
 	private void FadeOutLeave(GameObject _go) {
-		GameObject go = _go;
-		DOTween.Kill(go.transform);
-		go.GetComponent<CircleCollider2D>().enabled = false;
-		_go.GetComponent<SpriteRenderer>().material.DOFade(0, 1).OnComplete(() => PutLeaveToPool(go));
+		DOTween.Kill(_go.transform);
+		_go.GetComponent<CircleCollider2D>().enabled = false;
+		_go.GetComponent<SpriteRenderer>().material.DOFade(0, 1).OnComplete(() => PutLeaveToPool(_go));
 	}
 
 	private void PutLeaveToPool(GameObject _go) {
-		GameObject go = _go;
-		go.SetActive(false);
-		go.transform.parent = leavePoolTr;
+		_go.SetActive(false);
+		_go.transform.parent = leavePoolTr;
 	}
 
 	private void FadeOutLight(GameObject _go) {
-		GameObject go = _go;
-		DOTween.Kill(go.transform);
-		go.GetComponent<CircleCollider2D>().enabled = false;
-		go.GetComponent<ParticleSystem>().Stop();
-		PutLightToPool(go);
+		DOTween.Kill(_go.transform);
+		_go.GetComponent<CircleCollider2D>().enabled = false;
+		_go.GetComponent<ParticleSystem>().Stop();
+		PutLightToPool(_go);
 	}
 
 	private void PutLightToPool(GameObject _go) {
-		GameObject go = _go;
-		go.SetActive(false);
-		go.transform.parent = lightsPoolTr;
+		_go.SetActive(false);
+		_go.transform.parent = lightsPoolTr;
 	}
 
 	private void FadeOutBubble(GameObject _go) {
-		GameObject go = _go;
 		_go.GetComponent<CircleCollider2D>().enabled = false;
-		DOTween.Kill(go.transform);
-		go.GetComponent<ParticleSystem>().Stop();
-		PutBubbleToPool(go);
+		DOTween.Kill(_go.transform);
+		_go.GetComponent<ParticleSystem>().Stop();
+		PutBubbleToPool(_go);
 	}
 
 	private void PutBubbleToPool(GameObject _go) {
-		GameObject go = _go;
-		go.SetActive(false);
-		go.transform.parent = bubblesPoolTr;
+		_go.SetActive(false);
+		_go.transform.parent = bubblesPoolTr;
 	}
 	#endregion
 }

@@ -68,8 +68,7 @@ public class GameSceneManager : MonoBehaviour
     }
     public void InitAScene()
     {
-        IEnumerator asycCoroutine = LoadAScene();
-        StartCoroutine(asycCoroutine);
+        StartCoroutine(LoadAScene());
         GameManager._instance.curProcess = GameManager.GAMEProcess.resetlevel;//每次加载完场景，都必须重置场景内容
     }
     public void ResetAScene()

@@ -471,10 +471,9 @@ public class Level3Controller : LevelManager
     }
     private void FadeOutLeave(GameObject _go)
     {
-        GameObject go = _go;
-        DOTween.Kill(go.transform, false);
+        DOTween.Kill(_go.transform, false);
         _go.GetComponent<CircleCollider2D>().enabled = false;
-        _go.GetComponent<SpriteRenderer>().material.DOFade(0f, 1f).OnComplete(() => PutLeaveToPool(go));
+        _go.GetComponent<SpriteRenderer>().material.DOFade(0f, 1f).OnComplete(() => PutLeaveToPool(_go));
     }
     private void PutLeaveToPool(GameObject _go)
     {

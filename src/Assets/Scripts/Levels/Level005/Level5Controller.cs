@@ -942,28 +942,27 @@ public class Level5Controller : LevelManager {
         GoblinManager._instance.isMovingToNext = true;
     }
     private void FireflyMoveX(Transform _tr) {
-        Transform tr = _tr;
         float targetValue = 0f;
         if(_tr.position.x < 190f) {
-            targetValue = targetValue = tr.position.x + UnityEngine.Random.Range(5,10);
+            targetValue = _tr.position.x + UnityEngine.Random.Range(5,10);
         } else if (_tr.position.x > 220f) {
-            targetValue = tr.position.x - UnityEngine.Random.Range(5,10);
+            targetValue = _tr.position.x - UnityEngine.Random.Range(5,10);
         } else {
             if(UnityEngine.Random.Range(0,2) < 1) {
-                targetValue = tr.position.x + UnityEngine.Random.Range(5, 10);
+                targetValue = _tr.position.x + UnityEngine.Random.Range(5, 10);
             } else {
-                targetValue = tr.position.x - UnityEngine.Random.Range(5,10);
+                targetValue = _tr.position.x - UnityEngine.Random.Range(5,10);
             }
         } 
 
-        if (targetValue < tr.transform.position.x - 1f) {
-            tr.DORotate(new Vector3(0f, 180f, 0f), 0.5f);
-        } else if(targetValue > tr.transform.position.x + 1f) {
-            tr.DORotate(new Vector3(0f, 0f, 0f), 0.5f);
+        if (targetValue < _tr.transform.position.x - 1f) {
+            _tr.DORotate(new Vector3(0f, 180f, 0f), 0.5f);
+        } else if(targetValue > _tr.transform.position.x + 1f) {
+            _tr.DORotate(new Vector3(0f, 0f, 0f), 0.5f);
         }
 
-        float durTime = Mathf.Abs(tr.position.x - targetValue) * 0.5f;
-        tr.DOMoveX(targetValue, durTime).SetDelay(UnityEngine.Random.Range(1f, 2f)).OnComplete(() => FireflyMoveX(tr));
+        float durTime = Mathf.Abs(_tr.position.x - targetValue) * 0.5f;
+        _tr.DOMoveX(targetValue, durTime).SetDelay(UnityEngine.Random.Range(1f, 2f)).OnComplete(() => FireflyMoveX(_tr));
 
     }
     private void FireflyMoveY(Transform _tr) {
@@ -1394,15 +1393,13 @@ public class Level5Controller : LevelManager {
         return null;
     }
      private void FadeOutLeave(GameObject _go) {
-        GameObject go = _go;
-        go.transform.DOKill();
+        _go.transform.DOKill();
         _go.GetComponent<SpriteRenderer>().material.DOFade(0f, 1f)
-            .OnComplete(() => PutLeaveToPool(go));
+            .OnComplete(() => PutLeaveToPool(_go));
     }
      private void PutLeaveToPool(GameObject _go) {
-        GameObject go = _go;
-        go.SetActive(false);
-        go.transform.parent = leavePoolTr;
+        _go.SetActive(false);
+        _go.transform.parent = leavePoolTr;
     }
     private void ActiveButton(Transform _tr) {
         _tr.GetComponent<CircleCollider2D>().enabled = true;

@@ -720,19 +720,17 @@ public class Level7Controller : LevelManager
 
     void FadeOutLeave(GameObject _go)
     {
-        GameObject _tempGo = _go;
         _go.GetComponent<SpriteRenderer>().DOFade(0f, 1f).OnComplete(() =>
         {
-            PutLeaveToPool(_tempGo);
+            PutLeaveToPool(_go);
         });
     }
 
     void PutLeaveToPool(GameObject _go)
     {
-        GameObject _tempGo = _go;
-        _tempGo.SetActive(false);
-        DOTween.Kill(_tempGo.transform);
-        _tempGo.transform.parent = leavePoolTr;
+        _go.SetActive(false);
+        DOTween.Kill(_go.transform);
+        _go.transform.parent = leavePoolTr;
         if (GoblinManager._instance.canMove == false && curPhase_G == GAMEPhase_G.collect)
         {
             GoblinManager._instance.canMove = true;
