@@ -100,7 +100,7 @@ public class Level1Controller : LevelManager
 	// Transform
 	private Transform fireflyTr;
 	private int curActive;
-	private int maxAcitve;
+	private int maxActive;
 
     // For Flower
     private FlowerBloom flowerBloom;
@@ -125,7 +125,7 @@ public class Level1Controller : LevelManager
 		// Int
 		maxMap = 3;
 		maxScreen = 4;
-		maxAcitve = 3;
+		maxActive = 3;
 		// Transform
 		guideTr = transform.Find("Guide");
 		fMagicEffTr = transform.Find("FMagicEffect");
@@ -990,7 +990,7 @@ public class Level1Controller : LevelManager
 		fMagicEffTr.position = new Vector3(touchTr.position.x, touchTr.position.y, fMagicEffTr.position.z);
 		SoundsManager._instance.PlaySound(SoundsManager._instance.actionSFX, SoundsManager._instance.actionSFXClips[1]);
 		Debug.Log(curActive);
-		if(curActive == maxAcitve) {
+		if(curActive == maxActive) {
 			GoblinManager._instance.isMovingToNext = true;
 			bordersTr.gameObject.SetActive(false);
 			GoblinManager._instance.goblinMoveRange[1].x += 200;
@@ -1329,13 +1329,13 @@ public class Level1Controller : LevelManager
 			FairyManager._instance.canMove = false;
 			FairyManager._instance.isMovingToNext = false;
 
-			lightsAmount = 30;
+			bubblesAmount = 30;
 			Object _obj = Resources.Load("Prefabs/Bubble");
 			curScreenBubblesTr = mapTr.Find("Bubbles");
 			bubblesPoolTr = mapTr.Find("BubblesObjectPool");
 			spawnTime = 2.4f;
 			curSpawnTimer = 0;
-			for (int i = 0; i < lightsAmount; i++) {
+			for (int i = 0; i < bubblesAmount; i++) {
 				GameObject _go = Instantiate(_obj) as GameObject;
 				_go.name = "Bubble";
 				_go.transform.parent = bubblesPoolTr;

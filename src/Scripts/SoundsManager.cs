@@ -384,13 +384,13 @@ public class SoundsManager : MonoBehaviour
 		float elementSize = _stop - _start;
 		
 		int samples = (int)(_al.frequency * elementSize);
-		AudioClip helloClip = AudioClip.Create(_al.name + _name, samples, _al.channels, _al.frequency, false);
+		AudioClip newClip = AudioClip.Create(_al.name + _name, samples, _al.channels, _al.frequency, false);
 		
 		float[] data = new float[samples * 2];
 		_al.GetData(data, (int)(_al.frequency * _start));
-		helloClip.SetData(data, 0);
+		newClip.SetData(data, 0);
 		
-		return helloClip;
+		return newClip;
 	}
 
 	private void BGMClipTime()

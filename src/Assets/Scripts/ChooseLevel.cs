@@ -134,19 +134,19 @@ public class ChooseLevel:LevelManager
             fairyTr.gameObject.SetActive(true);
             transform.Find("UI").Find("BGBox").GetComponent<Image>().DOFade(.3f,1f).SetDelay(1f);
 
-            int tem=gameTr.childCount;
-            gameSelectTr=new Transform[tem];
-            gameStartPos=new Vector3[tem];
-            for(int i=0;i<tem;i++)
+            int count=gameTr.childCount;
+            gameSelectTr=new Transform[count];
+            gameStartPos=new Vector3[count];
+            for(int i=0;i<count;i++)
             {
                 Transform t=gameTr.GetChild(i);
                 gameSelectTr[i]=t;
                 gameStartPos[i]=t.position;
             }
-            tem=storyTr.childCount;
-            storySelectTr=new Transform[tem];
-            storyStartPos=new Vector3[tem];
-            for(int i=0;i<tem;i++)
+            count=storyTr.childCount;
+            storySelectTr=new Transform[count];
+            storyStartPos=new Vector3[count];
+            for(int i=0;i<count;i++)
             {
                 Transform t=storyTr.GetChild(i);
                 storySelectTr[i]=t;
@@ -202,19 +202,19 @@ public class ChooseLevel:LevelManager
             fairyTr.gameObject.SetActive(true);
             transform.Find("UI").Find("BGBox").GetComponent<Image>().DOFade(.3f,1f).SetDelay(1f);
 
-            int tem=gameTr.childCount;
-            gameSelectTr=new Transform[tem];
-            gameStartPos=new Vector3[tem];
-            for(int i=0;i<tem;i++)
+            int count=gameTr.childCount;
+            gameSelectTr=new Transform[count];
+            gameStartPos=new Vector3[count];
+            for(int i=0;i<count;i++)
             {
                 Transform t=gameTr.GetChild(i);
                 gameSelectTr[i]=t;
                 gameStartPos[i]=t.position;
             }
-            tem=storyTr.childCount;
-            storySelectTr=new Transform[tem];
-            storyStartPos=new Vector3[tem];
-            for(int i=0;i<tem;i++)
+            count=storyTr.childCount;
+            storySelectTr=new Transform[count];
+            storyStartPos=new Vector3[count];
+            for(int i=0;i<count;i++)
             {
                 Transform t=storyTr.GetChild(i);
                 storySelectTr[i]=t;

@@ -128,13 +128,13 @@ public class Level5Controller : LevelManager {
         spawnTime = 5f;
         leaveAmount = 20; // 20
 
-        UnityEngine.Object Leaf = Resources.Load("Prefabs/Leaf");
+        UnityEngine.Object leavePrefab = Resources.Load("Prefabs/Leaf");
 
         curScreenLeavesTr = transform.Find("Screen_0").Find("Leaves");
         leavePoolTr = transform.Find("LeaveObjectPool");
 
         for (int i = 0; i < leaveAmount; i++) {
-            GameObject newLeaf = Instantiate(Leaf) as GameObject;
+            GameObject newLeaf = Instantiate(leavePrefab) as GameObject;
             newLeaf.name = "Leaf";
             newLeaf.transform.parent = leavePoolTr;
             newLeaf.SetActive(false);

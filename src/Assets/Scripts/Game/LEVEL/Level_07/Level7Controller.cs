@@ -74,11 +74,11 @@ public class Level7Controller : LevelManager
         spawnTime = 5f;
         pooledLeaves = new List<GameObject>();
         leaveAmount = 20;
-        UnityEngine.Object new_go_res = Resources.Load("Prefabs/Leaf");
+        UnityEngine.Object leavePrefab = Resources.Load("Prefabs/Leaf");
         leavePoolTr = enGoblin.Find("LeaveObjectPool");
         for (int i = 0; i < leaveAmount; i++)
         {
-            GameObject new_go = (GameObject)Instantiate(new_go_res);
+            GameObject new_go = (GameObject)Instantiate(leavePrefab);
             new_go.name = "Leaf";
             new_go.transform.parent = leavePoolTr;
             new_go.SetActive(false);
