@@ -603,7 +603,7 @@ public class Level1Controller : LevelManager
 		}
 
 		GameSceneManager._instance.mainCameraTr.DOMoveX(200, 20).OnComplete(
-			() => ActiveBlackMask((new Vector3(0, 5, -30)))
+			() => ActiveBlackMask(new Vector3(0, 5, -30))
 		);
 	}
 

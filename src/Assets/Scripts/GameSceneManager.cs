@@ -263,7 +263,6 @@ public class GameSceneManager : MonoBehaviour
         Debug.Log("Click Option");
         Time.timeScale = 0;
         LevelManager._instance.canPlay = false;
-        LevelManager._instance.canPlay = false;
         LevelManager._instance.canCameraFollow = false;
         LevelManager._instance.hasCameraBorder = false;
         LevelManager._instance.cameraY = _instance.mainCameraTr.position.y;
