@@ -32,7 +32,7 @@ public abstract class GameTest : IDisposable
     // GameData as a returning player has it, written before the game starts.
     protected static void ReturningPlayer(int unlockedLevel)
     {
-        File.WriteAllText(UnityHost.PersistentDataPath + "GameData",
+        File.WriteAllText(UnityHost.PersistentDataPath + "/GameData",
             "<GameData><Sounds Volume=\"1\" /><GameProgress UnlockedLevel=\"" + unlockedLevel + "\" /></GameData>");
     }
 

@@ -194,7 +194,7 @@ public class Level1Tests : GameTest
         Until(() => Level.curPhase == Phase.goblin_bridge);
         Until(() => Level.curPhase == Phase.goblin_firefly, () => Drag(new Vector3(40f, 360f, 0f), 2f));
         Until(() => GameManager._instance.unlockedLevel == 2, () => TapOneOnScreen("Map_2/Fireflies"));
-        Assert.Contains("UnlockedLevel=\"2\"", File.ReadAllText(UnityHost.PersistentDataPath + "GameData"));
+        Assert.Contains("UnlockedLevel=\"2\"", File.ReadAllText(UnityHost.PersistentDataPath + "/GameData"));
         Assert.StartsWith("scene 3 play", Play("wait 9"));
         Assert.StartsWith("scene 2 selectlevel", Play("wait 3", "click UI/Curtain/Left", "wait 3"));
         Assert.True(Get<UnityEngine.UI.Button>("UI/Level/Level_2").interactable);

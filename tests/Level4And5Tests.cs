@@ -104,7 +104,7 @@ public class Level4And5Tests : GameTest
         Assert.True(Player.Find("Game/Loading/ThankYou").activeSelf);
         Assert.Equal(5f, GameManager._instance.unlockedLevel);
         var data = new XmlDocument();
-        data.Load(UnityHost.PersistentDataPath + "GameData");
+        data.Load(UnityHost.PersistentDataPath + "/GameData");
         Assert.Equal("5", ((XmlElement)data.SelectSingleNode("GameData/GameProgress")).GetAttribute("UnlockedLevel"));
     }
 }

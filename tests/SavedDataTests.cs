@@ -9,7 +9,7 @@ public class SavedDataTests : GameTest
     public void GameDataIsCreatedOnFirstStartAndReadBack()
     {
         var manager = new GameObject("Game").AddComponent<GameManager>();
-        string file = UnityHost.PersistentDataPath + "GameData";
+        string file = UnityHost.PersistentDataPath + "/GameData";
         var xml = new XmlDocument();
         xml.Load(file);
         Assert.Equal("1", ((XmlElement)xml.SelectSingleNode("GameData/Sounds")).GetAttribute("Volume"));

@@ -99,7 +99,7 @@ public class StartTests : GameTest
 
         Play("click OptionWindow/Setting", "wait 1", "slide OptionWindow/BGBox/Mask/Setting/Volume 0.5");
         Assert.Equal(0.5f, AudioListener.volume);
-        Assert.Contains("Volume=\"0.5\"", File.ReadAllText(UnityHost.PersistentDataPath + "GameData"));
+        Assert.Contains("Volume=\"0.5\"", File.ReadAllText(UnityHost.PersistentDataPath + "/GameData"));
 
         Play("click OptionWindow/Back", "wait 2");
         Assert.Equal(1f, Time.timeScale);

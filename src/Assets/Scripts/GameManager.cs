@@ -79,7 +79,7 @@ public class GameManager : MonoBehaviour
             while (!www.isDone)
             {
             }
-            _dataPath = Application.persistentDataPath + "GameData";
+            _dataPath = Application.persistentDataPath + "/GameData";
         }
         gameDataPath = _dataPath;
 
