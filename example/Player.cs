@@ -39,37 +39,44 @@ public static class Player
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return Status();
-        switch (w[0])
+        try
         {
-            case "quit":
-                return null;
-            case "wait":
-                Wait(Number(w[1]));
-                break;
-            case "click":
-                UnityHost.Click(Find(w[1]));
-                Wait(FrameTime);
-                break;
-            case "slide":
-                Slider slider = Find(w[1]).GetComponent<Slider>();
-                if (slider.isActiveAndEnabled && slider.interactable) slider.value = Number(w[2]);
-                Wait(FrameTime);
-                break;
-            case "look":
-                return Look() + Status();
-            case "tap":
-                Press(Point(w, 1), Point(w, 1), w.Length > 3 ? Number(w[3]) : 0f);
-                break;
-            case "drag":
-                // drag X1 Y1 X2 Y2 [S]: press at X1,Y1, slide to X2,Y2, hold there S seconds, release (the characters follow a moving touch).
-                Press(Point(w, 1), Point(w, 3), w.Length > 5 ? Number(w[5]) : 0f);
-                break;
-            case "open":
-                GameSceneManager._instance.OpenANewScreen(int.Parse(w[1]));
-                Wait(FrameTime);
-                break;
-            default:
-                return "unknown command: " + w[0];
+            switch (w[0])
+            {
+                case "quit":
+                    return null;
+                case "wait":
+                    Wait(Number(w[1]));
+                    break;
+                case "click":
+                    UnityHost.Click(Find(w[1]));
+                    Wait(FrameTime);
+                    break;
+                case "slide":
+                    Slider slider = Find(w[1]).GetComponent<Slider>();
+                    if (slider.isActiveAndEnabled && slider.interactable) slider.value = Number(w[2]);
+                    Wait(FrameTime);
+                    break;
+                case "look":
+                    return Look() + Status();
+                case "tap":
+                    Press(Point(w, 1), Point(w, 1), w.Length > 3 ? Number(w[3]) : 0f);
+                    break;
+                case "drag":
+                    // drag X1 Y1 X2 Y2 [S]: press at X1,Y1, slide to X2,Y2, hold there S seconds, release (the characters follow a moving touch).
+                    Press(Point(w, 1), Point(w, 3), w.Length > 5 ? Number(w[5]) : 0f);
+                    break;
+                case "open":
+                    GameSceneManager._instance.OpenANewScreen(int.Parse(w[1]));
+                    Wait(FrameTime);
+                    break;
+                default:
+                    return "unknown command: " + w[0];
+            }
+        }
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+        {
+            return "error: " + e.Message;
         }
         return Status();
     }

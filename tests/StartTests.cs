@@ -106,4 +106,13 @@ public class StartTests : GameTest
         Assert.Equal(200f, Player.Find("OptionWindow").transform.position.y, 3);
         Assert.True(mixer.GetFloat("_cutofflowpass", out cutoff) && cutoff == 22000f);
     }
+
+    [Fact]
+    public void ACommandWithoutItsArgumentOrWithNoSuchObjectIsReported()
+    {
+        Play("wait 1");
+        Assert.StartsWith("error: ", Player.Run("wait"));
+        Assert.StartsWith("error: no object at UI/Nothing", Player.Run("click UI/Nothing"));
+        Assert.StartsWith("error: ", Player.Run("wait soon"));
+    }
 }
