@@ -97,6 +97,9 @@ public class StartTests : GameTest
         Play("click OptionWindow/Agreement", "wait 1");
         Assert.Equal(42300f, Get<Slider>("OptionWindow/BGBox/Slider").maxValue);
 
+        // A page shown again while it still fades out stays shown.
+        Play("click OptionWindow/Setting", "click OptionWindow/Agreement", "wait 1");
+        Assert.True(Player.Find("OptionWindow/BGBox/Mask/Agreement").activeSelf);
         Play("click OptionWindow/Setting", "wait 1", "slide OptionWindow/BGBox/Mask/Setting/Volume 0.5");
         Assert.Equal(0.5f, AudioListener.volume);
         Assert.Contains("Volume=\"0.5\"", File.ReadAllText(UnityHost.PersistentDataPath + "/GameData"));

@@ -316,8 +316,9 @@ public class GameSceneManager : MonoBehaviour
             //如果是从Policy界面或者Agreement界面进来的
             if (settingTr.GetComponent<CanvasGroup>().alpha < 1)
             {
-                DOTween.Kill(policyTr);
-                DOTween.Kill(agreementTr);
+                DOTween.Kill(settingTr.GetComponent<CanvasGroup>());
+                DOTween.Kill(policyTr.GetComponent<CanvasGroup>());
+                DOTween.Kill(agreementTr.GetComponent<CanvasGroup>());
                 settingTr.gameObject.SetActive(true);
                 settingTr.GetComponent<CanvasGroup>().DOFade(1, 0.2f).SetDelay(0.1f).SetUpdate(true);
                 settingTr.Find("Volume").GetComponent<Slider>().value = GameManager._instance.soundsVolume;
@@ -345,8 +346,9 @@ public class GameSceneManager : MonoBehaviour
             //如果是从Policy界面或者Agreement界面进来的
             if (policyTr.GetComponent<CanvasGroup>().alpha < 1)
             {
-                DOTween.Kill(settingTr);
-                DOTween.Kill(agreementTr);
+                DOTween.Kill(policyTr.GetComponent<CanvasGroup>());
+                DOTween.Kill(settingTr.GetComponent<CanvasGroup>());
+                DOTween.Kill(agreementTr.GetComponent<CanvasGroup>());
                 policyTr.gameObject.SetActive(true);
                 policyTr.GetComponent<CanvasGroup>().DOFade(1, 0.2f).SetDelay(0.1f).SetUpdate(true);
                 settingTr.GetComponent<CanvasGroup>().DOFade(0, 0.2f).SetUpdate(true).OnComplete(() => { DisableGO(settingTr.gameObject); });
@@ -373,8 +375,9 @@ public class GameSceneManager : MonoBehaviour
             //如果是从Policy界面或者Agreement界面进来的
             if (agreementTr.GetComponent<CanvasGroup>().alpha < 1)
             {
-                DOTween.Kill(settingTr);
-                DOTween.Kill(policyTr);
+                DOTween.Kill(agreementTr.GetComponent<CanvasGroup>());
+                DOTween.Kill(settingTr.GetComponent<CanvasGroup>());
+                DOTween.Kill(policyTr.GetComponent<CanvasGroup>());
                 agreementTr.gameObject.SetActive(true);
                 agreementTr.GetComponent<CanvasGroup>().DOFade(1, 0.2f).SetDelay(0.1f).SetUpdate(true);
                 settingTr.GetComponent<CanvasGroup>().DOFade(0, 0.2f).SetUpdate(true).OnComplete(() => { DisableGO(settingTr.gameObject); });
