@@ -71,6 +71,7 @@ public class Level2And3Tests : GameTest
 
         // The magic button over the goblin, then a drag to the left: the goblin walks to the next screen.
         Play("tap 647 318", "wait 22");
+        Assert.Equal(GoblinManager._instance.transform.position.x + 5f, GoblinManager._instance.goblinMoveRange[1].x, 3);
         Assert.Equal(12f, Get<Light>("Level3/Screen_3/ColorfulLights/Light_8").intensity);
         Play("drag 650 157 100 157 12");
         Assert.Equal(Level3Controller.GAMEPhase.collect, level.curPhase);

@@ -551,7 +551,7 @@ public class Level3Controller : LevelManager
         GoblinManager._instance.canCheckJump = true;
 
         GoblinManager._instance.goblinMoveRange[0].x -= 200f;
-        GoblinManager._instance.goblinMoveRange[1].x += GoblinManager._instance.transform.position.x + 5f;
+        GoblinManager._instance.goblinMoveRange[1].x = GoblinManager._instance.transform.position.x + 5f;
     }
 
     private void ActiveButton(Transform _tr)
