@@ -114,6 +114,16 @@ public class Level1Tests : GameTest
         Assert.True(Fairy.transform.position.y < y - 2f);
     }
 
+    // The run's hint ("Slide Up And Down") gives way only after the fairy has moved 5 units, not for a short hold.
+    [Fact]
+    public void TheRunHintStaysUntilTheFairyHasMovedFiveUnits()
+    {
+        ShowBloomButton();
+        Until(() => Level.curPhase == Phase.fairy_run);
+        Drag(OnScreen(Fairy.transform.position + new Vector3(0f, 0.5f, 0f)), 2f);
+        Assert.Equal("Slide Up And Down", Level.guideTr.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
     [Fact]
     public void TheGoblinMovesAndJumps()
     {

@@ -228,6 +228,7 @@ public class Level1Controller : LevelManager
 					CreateLights();
 				} else {
 					movingDistance += Vector3.Distance(FairyManager._instance.transform.position, prePos);
+					prePos = FairyManager._instance.transform.position;
 					if(movingDistance > 5f)
 					{
 						hasPressedKey = true;
