@@ -88,11 +88,22 @@ public class Level4And5Tests : GameTest
         Until(() => level.curPhase == Phase.goblin_bloom, "wait 1");
         Until(() => level.buttonTr[1].gameObject.activeSelf, Right);
         Play("wait 1");
+        float fairyY = FairyManager._instance.transform.position.y;
         Tap(level.buttonTr[1]);
+        Play("wait 3");
+        Assert.Equal(fairyY, FairyManager._instance.transform.position.y);
 
-        // On screen 3 each firefly is tapped, then they run with the fairy and the level clears.
+        // On screen 3 each firefly wanders by one tween at a time (never faster than 4 units a second), is tapped,
+        // then they run with the fairy and the level clears.
         Transform flies = Player.Find("Level5/Screen_0/Fireflies").transform;
         Until(() => flies.GetChild(0).GetComponent<Collider2D>().enabled, Right);
+        for (int frame = 0; frame < 300; frame++)
+        {
+            float[] x = new float[flies.childCount];
+            for (int i = 0; i < x.Length; i++) x[i] = flies.GetChild(i).position.x;
+            Player.Wait(Player.FrameTime);
+            for (int i = 0; i < x.Length; i++) Assert.InRange(flies.GetChild(i).position.x - x[i], -0.14f, 0.14f);
+        }
         foreach (Transform fly in flies)
             if (fly.GetComponent<Collider2D>().enabled) Tap(fly);
         Play("wait 12");

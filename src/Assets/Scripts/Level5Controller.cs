@@ -868,6 +868,7 @@ public class Level5Controller : LevelManager {
             // MoveFireflies
             for (int i = 0; i < fireflyTr.childCount; i++) {
                 Transform firefly_tr = fireflyTr.GetChild(i);
+                firefly_tr.DOKill();
                 FireflyMoveX(firefly_tr);
                 FireflyMoveY(firefly_tr);
                 firefly_tr.GetComponent<CircleCollider2D>().enabled = false;
@@ -1167,6 +1168,7 @@ public class Level5Controller : LevelManager {
 
             SoundsManager._instance.PlaySound(SoundsManager._instance.actionSFX, SoundsManager._instance.actionSFXClips[1]);
             SoundsManager._instance.PlaySound(SoundsManager._instance.actionVoice, SoundsManager._instance.actionVoiceClips[1]);
+            FairyManager._instance.modelTr.DORotate(new Vector3(0f, 90f, 0f), 0.5f).OnComplete(FairyManager._instance.FallingDown);
         } else if(curPhase == GAMEPhase.goblin_bloom) {
             curAntiBlooming += 1;
             GoblinManager._instance.isUsingMagic = true;
@@ -1180,10 +1182,8 @@ public class Level5Controller : LevelManager {
             buttonTr[1].GetComponent<CircleCollider2D>().enabled = false;
 
             touchTr.GetComponent<CircleCollider2D>().enabled = false;            
+            SoundsManager._instance.PlaySound(SoundsManager._instance.actionSFX, SoundsManager._instance.actionSFXClips[1]);
         }
-
-        FairyManager._instance.modelTr.DORotate(new Vector3(0f, 90f, 0f), 0.5f).OnComplete(FairyManager._instance.FallingDown);
-        SoundsManager._instance.PlaySound(SoundsManager._instance.actionSFX, SoundsManager._instance.actionSFXClips[1]);
     }
     public void ClickOnMagicButton() {
         GoblinManager._instance.isUsingMagic = true;
