@@ -27,6 +27,7 @@ public class StartTests : GameTest
     public void GameModeUnlocksButtonsByProgressShowsTheSummaryAndPlays()
     {
         Play("wait 17", "click UI/Curtain/Left", "wait 3");
+        Assert.Equal(1f, Get<Image>("UI/ChooseMode").color.a);
         Assert.True(Get<Button>("UI/Level/Level_1").interactable);
         Assert.False(Get<Button>("UI/Level/Level_2").interactable);
 

@@ -159,7 +159,7 @@ public class ChooseLevel:LevelManager
 
             transform.Find("UI").Find("ChooseMode").Find("Text").GetComponent<Text>().text="Story Mode";
             transform.Find("UI").Find("ChooseMode").gameObject.SetActive(true);
-            transform.Find("UI").Find("ChooseMode").GetComponent<Image>().DOFade(100,.5f).SetDelay(2f);
+            transform.Find("UI").Find("ChooseMode").GetComponent<Image>().DOFade(1f,.5f).SetDelay(2f);
             transform.Find("UI").Find("ChooseMode").Find("Text").GetComponent<Text>().DOFade(1f,.5f).SetDelay(2f);
             transform.Find("UI").Find("Slider").GetComponent<CanvasGroup>().alpha=0f;
 
@@ -225,7 +225,7 @@ public class ChooseLevel:LevelManager
 
             transform.Find("UI").Find("ChooseMode").Find("Text").GetComponent<Text>().text="Game Mode";
             transform.Find("UI").Find("ChooseMode").gameObject.SetActive(true);
-            transform.Find("UI").Find("ChooseMode").GetComponent<Image>().DOFade(100,.5f).SetDelay(2f);
+            transform.Find("UI").Find("ChooseMode").GetComponent<Image>().DOFade(1f,.5f).SetDelay(2f);
             transform.Find("UI").Find("ChooseMode").Find("Text").GetComponent<Text>().DOFade(1f,.5f).SetDelay(2f);
 
             transform.Find("UI").Find("Slider").GetComponent<CanvasGroup>().alpha=0f;
