@@ -397,7 +397,7 @@ public class Level2Controller : LevelManager
         FairyManager._instance.isMovingToNext = false;
         FairyManager._instance.setMoveRange();
         CameraMovement._instance.ResetData_01(GameSceneManager._instance.mainCameraTr);
-        if (curPhase == GAMEPhase.lighting && curScreen > 0)
+        if (nextPhase == GAMEPhase.lighting && curScreen > 0)
         {
             SoundsManager._instance.CrossFade(SoundsManager._instance.preBGM, SoundsManager._instance.levelBGM_01, 0.0f, 1.0f, 1.0f, 4.0f);
         }
