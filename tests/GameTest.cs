@@ -19,7 +19,12 @@ public abstract class GameTest : IDisposable
     {
         if (GameManager._instance == null) Player.Boot();
         string status = Player.Status();
-        foreach (string command in commands) status = Player.Run(command);
+        foreach (string command in commands)
+        {
+            status = Player.Run(command);
+            // The example reports a bad command as a line; in a test it stays a failure.
+            if (status != null && status.StartsWith("error: ")) throw new InvalidOperationException(command + " -> " + status);
+        }
         return status;
     }
 
